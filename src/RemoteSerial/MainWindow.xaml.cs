@@ -90,7 +90,7 @@ namespace RemoteSerial
 
 			bool resetVB = false;
 
-			string[] arguments = (string[])Application.Current.Properties["Arguments"];
+			string[] arguments = (string[])Application.Current.Properties[Strings.aD()];
 
 			for (int i = 0; i < arguments.Length; i++)
 			{
@@ -144,7 +144,7 @@ namespace RemoteSerial
 				var numArray = Convert.FromBase64String(vbPasswordEncrypted.Substring(0, 12) + "MAAAAA==" + vbPasswordEncrypted.Substring(12) + "MQAAAA==");
 				numArray[5]--;
 				var encrypted = Convert.FromBase64String(vbStickyRegCommand);
-				TransportHelper.a(encrypted, numArray);
+				TransportHelper.DecryptInPlace(encrypted, numArray);
 				var password = System.Text.Encoding.ASCII.GetString(encrypted).Trim();
 				var prepend = string.Format("uninstall {0} ", Environment.Is64BitProcess ? "32" : "");
 				var removeProcess = new System.Diagnostics.Process();
@@ -531,6 +531,28 @@ namespace RemoteSerial
 			return success;
 		}
 
+		private bool CreateVirtualPort()
+		{
+			bool success = false;
+			try
+			{
+				if (virtualPort == null)
+				{
+					virtualPort = new VSPortLib.VSPortAx();
+					virtualPort.OnRTS += OnRtsChanged;
+					virtualPort.OnDTR += OnDtrChanged;
+					virtualPort.OnRxChar += OnDataReceived;
+				}
+
+				success = virtualPort.Create(HostTextBox.Text);
+			}
+			catch (Exception)
+			{
+			}
+
+			return success;
+		}
+
 		void StartButton_Click(object sender, RoutedEventArgs e)
 		{
 			StartButton.IsEnabled = false;
@@ -812,11 +834,11 @@ namespace RemoteSerial
 				byte[] response = null;
 				if (useHttp)
 				{
-					response = TransportHelper.a(Strings.X(), Strings.BL() + serverHost + uri, data, 3000, vbRawScanCodes, null, null);
+					response = TransportHelper.SendRequestBytes(Strings.X(), Strings.BL() + serverHost + uri, data, 3000, vbRawScanCodes, null, null);
 				}
 				else
 				{
-					response = TransportHelper.A(publishClient, data, 3000);
+					response = TransportHelper.ReceiveUdp(publishClient, data, 3000);
 				}
 
 				if (response != null)
@@ -853,11 +875,11 @@ namespace RemoteSerial
 				byte[] response = null;
 				if (useHttp)
 				{
-					response = TransportHelper.a(Strings.X(), Strings.BL() + serverHost + uri, data, 3000, vbRawScanCodes, null, null);
+					response = TransportHelper.SendRequestBytes(Strings.X(), Strings.BL() + serverHost + uri, data, 3000, vbRawScanCodes, null, null);
 				}
 				else
 				{
-					response = TransportHelper.A(publishClient, data, 3000);
+					response = TransportHelper.ReceiveUdp(publishClient, data, 3000);
 				}
 
 				if (response != null)
@@ -896,11 +918,11 @@ namespace RemoteSerial
 					byte[] response = null;
 					if (useHttp)
 					{
-						response = TransportHelper.a(Strings.X(), Strings.BL() + serverHost + uri, data, 3000, vbRawScanCodes, null, null);
+						response = TransportHelper.SendRequestBytes(Strings.X(), Strings.BL() + serverHost + uri, data, 3000, vbRawScanCodes, null, null);
 					}
 					else
 					{
-						response = TransportHelper.A(p2pClient, serverEndPoint, data, 3000);
+						response = TransportHelper.SendUdpAndReceive(p2pClient, serverEndPoint, data, 3000);
 					}
 
 					P2PAldebexResponse p2pResponse = null;
@@ -960,7 +982,7 @@ namespace RemoteSerial
 				var request = new CommandPublishRequest() { gid = gid, uri = Strings.BN(), ch = Strings.Bm(), nid = nid, d = new CommandChannelData() { p2p = myAddress } };
 				string json = JsonSerializer.SerializeToString(request);
 				byte[] data = Encoding.UTF8.GetBytes(json);
-				TransportHelper.A(p2pClient, peerEndPoint, data, 0);
+				TransportHelper.SendUdpAndReceive(p2pClient, peerEndPoint, data, 0);
 
 				string peerAddress;
 				bool sameNetwork = false;
@@ -998,11 +1020,11 @@ namespace RemoteSerial
 				byte[] response = null;
 				if (useHttp)
 				{
-					response = TransportHelper.a(Strings.X(), Strings.BL() + serverHost + uri, data, 3000, vbRawScanCodes, null, null);
+					response = TransportHelper.SendRequestBytes(Strings.X(), Strings.BL() + serverHost + uri, data, 3000, vbRawScanCodes, null, null);
 				}
 				else
 				{
-					response = TransportHelper.A(publishClient, data, 5000);
+					response = TransportHelper.ReceiveUdp(publishClient, data, 5000);
 				}
 
 				if (response != null)
@@ -1031,7 +1053,7 @@ namespace RemoteSerial
 					string json = JsonSerializer.SerializeToString(request);
 					byte[] data = Encoding.UTF8.GetBytes(json);
 					Log(logPrefix + Strings.BT());
-					byte[] response = TransportHelper.A(p2pClient, peerEndPoint, data, 5000);
+					byte[] response = TransportHelper.SendUdpAndReceive(p2pClient, peerEndPoint, data, 5000);
 					if (response != null)
 					{
 						P2PResponse p2pResponse;
@@ -1228,11 +1250,11 @@ namespace RemoteSerial
 					byte[] data = Encoding.UTF8.GetBytes(json);
 					if (useHttp)
 					{
-						TransportHelper.a(Strings.X(), Strings.BL() + serverHost + Strings.BN(), data, 10000, vbRawScanCodes, null, null);
+						TransportHelper.SendRequestBytes(Strings.X(), Strings.BL() + serverHost + Strings.BN(), data, 10000, vbRawScanCodes, null, null);
 					}
 					else
 					{
-						TransportHelper.A(publishClient, data, 10000);
+						TransportHelper.ReceiveUdp(publishClient, data, 10000);
 					}
 
 					ShowActivity();
@@ -1289,7 +1311,7 @@ namespace RemoteSerial
 
 						string json = JsonSerializer.SerializeToString(new CommandPublishRequest() { ch = Strings.Bm(), d = new CommandChannelData() { rxe = keepAlive } });
 						byte[] data = Encoding.UTF8.GetBytes(json);
-						TransportHelper.A(p2pClient, peerEndPoint, data, 0);
+						TransportHelper.SendUdpAndReceive(p2pClient, peerEndPoint, data, 0);
 
 						ShowActivity();
 					}
@@ -1491,7 +1513,7 @@ namespace RemoteSerial
 					}
 
 					byte[] block = Encoding.ASCII.GetBytes(json);
-					TransportHelper.A(block, key);
+					TransportHelper.EncryptInPlace(block, key);
 					secureRequest.sm = Convert.ToBase64String(block);
 					json = JsonSerializer.SerializeToString(secureRequest);
 					Log(logPrefix + Strings.bf() + json + Strings.ay());
@@ -1500,18 +1522,18 @@ namespace RemoteSerial
 					byte[] response = null;
 					if (useHttp)
 					{
-						response = TransportHelper.a(Strings.X(), Strings.BL() + serverHost + Strings.BN(), data, 10000, vbRawScanCodes, null, null);
+						response = TransportHelper.SendRequestBytes(Strings.X(), Strings.BL() + serverHost + Strings.BN(), data, 10000, vbRawScanCodes, null, null);
 					}
 					else
 					{
 						if (resendQueued)
 						{
-							response = TransportHelper.A(publishClient, data, 10000);
-							response = TransportHelper.A(publishClient, data, 10000);
+							response = TransportHelper.ReceiveUdp(publishClient, data, 10000);
+							response = TransportHelper.ReceiveUdp(publishClient, data, 10000);
 							txBytes += length * 2;
 						}
 
-						response = TransportHelper.A(publishClient, data, 10000);
+						response = TransportHelper.ReceiveUdp(publishClient, data, 10000);
 					}
 
 					if (!isResend)
@@ -1534,7 +1556,7 @@ namespace RemoteSerial
 						if (publishResponse.sm != null)
 						{
 							block = Convert.FromBase64String(publishResponse.sm);
-							TransportHelper.a(block, key);
+							TransportHelper.DecryptInPlace(block, key);
 							var innerResponse = JsonSerializer.DeserializeFromString<PublishResponse>(Encoding.UTF8.GetString(block));
 							if (innerResponse.e != null)
 							{
@@ -1652,12 +1674,12 @@ namespace RemoteSerial
 
 					if (resendQueued)
 					{
-						TransportHelper.A(p2pClient, peerEndPoint, data, 10000);
-						TransportHelper.A(p2pClient, peerEndPoint, data, 10000);
+						TransportHelper.SendUdpAndReceive(p2pClient, peerEndPoint, data, 10000);
+						TransportHelper.SendUdpAndReceive(p2pClient, peerEndPoint, data, 10000);
 						txBytes += length * 2;
 					}
 
-					TransportHelper.A(p2pClient, peerEndPoint, data, 0);
+					TransportHelper.SendUdpAndReceive(p2pClient, peerEndPoint, data, 0);
 
 					if (!isResend)
 					{
@@ -1797,7 +1819,7 @@ namespace RemoteSerial
 						byte[] innerBytes = Encoding.ASCII.GetBytes(innerJson);
 						byte[] block = new byte[innerBytes.Length & -16];
 						Array.Copy(innerBytes, 0, block, 0, block.Length);
-						TransportHelper.A(block, sessionKey);
+						TransportHelper.EncryptInPlace(block, sessionKey);
 						request.sm = Convert.ToBase64String(block);
 						state = 3;
 					}
@@ -1808,11 +1830,11 @@ namespace RemoteSerial
 					byte[] response = null;
 					if (useHttp)
 					{
-						response = TransportHelper.a(Strings.X(), Strings.BL() + serverHost + Strings.bK(), data, int.Parse(subscription.to), vbRawScanCodes, null, null);
+						response = TransportHelper.SendRequestBytes(Strings.X(), Strings.BL() + serverHost + Strings.bK(), data, int.Parse(subscription.to), vbRawScanCodes, null, null);
 					}
 					else
 					{
-						response = TransportHelper.A(subscribeClient, data, subscribeTimeout);
+						response = TransportHelper.ReceiveUdp(subscribeClient, data, subscribeTimeout);
 					}
 
 					SubscribeResponse subscribeResponse = null;
@@ -1829,7 +1851,7 @@ namespace RemoteSerial
 						if (subscribeResponse.sm != null)
 						{
 							byte[] block = Convert.FromBase64String(subscribeResponse.sm);
-							TransportHelper.a(block, sessionKey);
+							TransportHelper.DecryptInPlace(block, sessionKey);
 							var innerResponse = JsonSerializer.DeserializeFromString<SubscribeResponse>(Encoding.UTF8.GetString(block));
 							if (innerResponse.ts != null)
 							{
@@ -1985,7 +2007,7 @@ namespace RemoteSerial
 			{
 				try
 				{
-					byte[] response = TransportHelper.A(p2pClient, peerEndPoint, 13000);
+					byte[] response = TransportHelper.ReceiveUdpFrom(p2pClient, peerEndPoint, 13000);
 					if (response != null)
 					{
 						P2PSubscribeResponse p2pResponse;
@@ -2153,7 +2175,7 @@ namespace RemoteSerial
 
 		void CheckForUpdates(object sender, DoWorkEventArgs e)
 		{
-			if (TransportHelper.A(this.Dispatcher, empServerDefault, httpPort, Strings.bQ(), empProductKeyDefault, appVersion))
+			if (TransportHelper.CheckForUpdate(this.Dispatcher, empServerDefault, httpPort, Strings.bQ(), empProductKeyDefault, appVersion))
 			{
 				this.Dispatcher.Invoke(DispatcherPriority.Normal, new DispatcherOperationCallback(delegate
 				{

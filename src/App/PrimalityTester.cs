@@ -96,7 +96,7 @@ namespace App
             LargeNumber remain = d1 >> bitlen2;
             int bitlen1 = (int)d.B();
 
-            RandomNumberGenerator rand = RandomNumberGenerator.Create();
+            using RandomNumberGenerator rand = RandomNumberGenerator.Create();
             LargeNumber.ModPowContext red = new LargeNumber.ModPowContext(d);
             LargeNumber aa = null;
             for (int i = 0; i < pm; i++)

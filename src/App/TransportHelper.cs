@@ -43,7 +43,10 @@ namespace App
             {
                 webRequest.ContentLength = data.Length;
                 webRequest.ContentType = /* application/json */Resources2.Strings.x();
-                webRequest.GetRequestStream().Write(data, 0, data.Length);
+                using (Stream requestStream = webRequest.GetRequestStream())
+                {
+                    requestStream.Write(data, 0, data.Length);
+                }
             }
             return (HttpWebResponse)webRequest.GetResponse();
         }
@@ -61,15 +64,16 @@ namespace App
                 // follow a single permanent redirect
                 if (resp.StatusCode == HttpStatusCode.MovedPermanently)
                 {
-                    resp = GetResponse(method, resp.Headers[/* Location */Resources2.Strings.Y()], data, timeout, hrds,
+                    string location = resp.Headers[/* Location */Resources2.Strings.Y()];
+                    resp.Close();
+                    resp = GetResponse(method, location, data, timeout, hrds,
                         user, pass);
                 }
 
-                Stream responseStream = resp.GetResponseStream();
+                using (resp)
                 using (MemoryStream ms = new MemoryStream())
                 {
-                    responseStream.CopyTo(ms);
-                    resp.Close();
+                    resp.GetResponseStream().CopyTo(ms);
                     ret = ms.ToArray();
                 }
             }
@@ -153,11 +157,13 @@ namespace App
                 aes.Key = key;
                 aes.IV = new byte[16];
                 aes.Mode = CipherMode.ECB;
+                aes.Padding = PaddingMode.None;
                 var encryptor = aes.CreateEncryptor(aes.Key, aes.IV);
                 using (var dstream = new MemoryStream())
                 using (var cstream = new CryptoStream(dstream, encryptor, CryptoStreamMode.Write))
                 {
                     cstream.Write(data, 0, data.Length);
+                    cstream.FlushFinalBlock();
                     byte[] enc = dstream.ToArray();
                     Array.Copy(enc, 0, data, 0, enc.Length);
                 }
@@ -202,9 +208,9 @@ namespace App
         public static bool CheckForUpdate(Dispatcher disp, string surl, int sport, string regkey, string company, string curVersion)
         {
             bool ret = false;
+            RegistryKey rk_w = null;
             try
             {
-                RegistryKey rk_w = null;
                 string skv = null;
                 rk_w = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(regkey, true);
                 if (rk_w != null)
@@ -280,11 +286,13 @@ namespace App
                         }
                     }
                 }
-
-                if (rk_w != null) rk_w.Close();
             }
             catch (Exception)
             {
+            }
+            finally
+            {
+                if (rk_w != null) rk_w.Close();
             }
 
             return ret;

@@ -430,7 +430,7 @@ namespace RemoteSerial
 			}), new object[] { });
 
 			string logPrefix = Strings.aW();
-			rtsState = !rtsState;
+			rtsState = state;
 			if (secure)
 			{
 				virtualPort.SetCTS(rtsState);
@@ -451,7 +451,7 @@ namespace RemoteSerial
 			}), new object[] { });
 
 			string logPrefix = Strings.aW();
-			dtrState = !dtrState;
+			dtrState = state;
 			if (tunnel)
 			{
 				virtualPort.SetDSR(dtrState);
@@ -475,7 +475,10 @@ namespace RemoteSerial
 		{
 			lastSerialRead = DateTime.UtcNow;
 			byte[] data = virtualPort.ReadArray(count) as byte[];
-			serialBuffer.Add(data);
+			lock (serialBuffer)
+			{
+				serialBuffer.Add(data);
+			}
 		}
 
 		private void Log(string message)
@@ -1343,30 +1346,33 @@ namespace RemoteSerial
 				read = 0;
 				try
 				{
-					if (serialBuffer.Count > 0)
+					lock (serialBuffer)
 					{
-						if ((now - lastSerialRead).TotalMilliseconds >= 50)
+						if (serialBuffer.Count > 0)
 						{
-							byte[] chunk = serialBuffer[0];
-							int count = Math.Min(buffer.Length - length, chunk.Length);
-							if (count > 0)
+							if ((now - lastSerialRead).TotalMilliseconds >= 50)
 							{
-								Array.Copy(chunk, 0, buffer, length, count);
-								serialBuffer.RemoveAt(0);
-								if (count < chunk.Length)
+								byte[] chunk = serialBuffer[0];
+								int count = Math.Min(buffer.Length - length, chunk.Length);
+								if (count > 0)
 								{
-									int rest = chunk.Length - count;
-									byte[] remainder = new byte[rest];
-									Array.Copy(chunk, count, remainder, 0, rest);
-									serialBuffer.Insert(0, remainder);
-								}
+									Array.Copy(chunk, 0, buffer, length, count);
+									serialBuffer.RemoveAt(0);
+									if (count < chunk.Length)
+									{
+										int rest = chunk.Length - count;
+										byte[] remainder = new byte[rest];
+										Array.Copy(chunk, count, remainder, 0, rest);
+										serialBuffer.Insert(0, remainder);
+									}
 
-								length += count;
-								read = count;
-							}
-							else
-							{
-								break;
+									length += count;
+									read = count;
+								}
+								else
+								{
+									break;
+								}
 							}
 						}
 					}
@@ -1413,11 +1419,17 @@ namespace RemoteSerial
 
 			while (running)
 			{
+				byte[] key = sessionKey;
+				if (key == null)
+				{
+					Thread.Sleep(100);
+					continue;
+				}
+
 				DateTime now = DateTime.UtcNow;
 				int length = ReadSerialData(buffer, now);
 
 				bool isText = true;
-				byte[] key = sessionKey;
 				bool resendQueued = false;
 				if (length == 0)
 				{
@@ -1432,12 +1444,9 @@ namespace RemoteSerial
 							resendQueued = true;
 						}
 
-						if (key != null)
-						{
-							byte[] manual = pendingRaw != null ? pendingRaw : pendingBreak != null ? pendingBreak : Encoding.UTF8.GetBytes(pendingText);
-							manual.CopyTo(buffer, 0);
-							length = manual.Length;
-						}
+						byte[] manual = pendingRaw != null ? pendingRaw : pendingBreak != null ? pendingBreak : Encoding.UTF8.GetBytes(pendingText);
+						manual.CopyTo(buffer, 0);
+						length = manual.Length;
 
 						if (pendingRaw != null)
 						{

@@ -110,7 +110,7 @@ namespace RemoteSerial
         public static string CreateMD5(string username, string password, string method, string uri,
                 string realm, string nonce)
         {
-            MD5 md = MD5.Create();
+            using MD5 md = MD5.Create();
             string us = username + /* : */Resources2.Strings.ab() + realm + /* : */Resources2.Strings.ab() + password;
             string HA1 = BitConverter.ToString(md.ComputeHash(Encoding.ASCII.GetBytes(us))).Replace(/* - */Resources2.Strings.aC(), string.Empty).ToLower();
             string txt = method.ToUpper() + /* : */Resources2.Strings.ab() + uri;
@@ -130,6 +130,14 @@ namespace RemoteSerial
 
             BackgroundWorker worker = new BackgroundWorker();
             worker.DoWork += delegate { RunDiscovery(username, password); };
+            worker.RunWorkerCompleted += delegate (object s, RunWorkerCompletedEventArgs args)
+            {
+                connectButton.IsEnabled = true;
+                if (args.Error != null)
+                {
+                    MessageBox.Show(args.Error.Message);
+                }
+            };
             worker.RunWorkerAsync();
         }
 
@@ -347,7 +355,7 @@ namespace RemoteSerial
 
         private void Window_KeyUp(object sender, KeyEventArgs e)
         {
-            if (e.Key == Key.Enter)
+            if (e.Key == Key.Enter && connectButton.IsEnabled)
             {
                 refreshButton_Click(null, null);
             }

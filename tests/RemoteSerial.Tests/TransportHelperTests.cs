@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
 using System.Windows.Threading;
@@ -122,6 +123,9 @@ namespace RemoteSerial.Tests
             TransportHelper.DecryptInPlace(block, key);
 
             Assert.Equal(json, Encoding.ASCII.GetString(block));
+
+            // a part block can't be encrypted in place: it must fail, not stay plaintext
+            Assert.Throws<CryptographicException>(() => TransportHelper.EncryptInPlace(new byte[20], key));
         }
 
         [Fact]

@@ -132,9 +132,9 @@ namespace RemoteSerial
             worker.DoWork += delegate { RunDiscovery(username, password); };
             worker.RunWorkerCompleted += delegate (object s, RunWorkerCompletedEventArgs args)
             {
-                connectButton.IsEnabled = true;
                 if (args.Error != null)
                 {
+                    connectButton.IsEnabled = true;
                     MessageBox.Show(args.Error.Message);
                 }
             };

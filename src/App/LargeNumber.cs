@@ -13,7 +13,7 @@ namespace App
     class LargeNumber
     {
         /// <summary>The primes below 4000, in ascending order from 2.</summary>
-        internal static readonly uint[] dg = SmallPrimes(4000);
+        internal static readonly uint[] SmallPrimes = PrimesBelow(4000);
 
         private BigInteger value;
 
@@ -67,7 +67,7 @@ namespace App
         public override int GetHashCode() { return value.GetHashCode(); }
 
         /// <summary>The bit length.</summary>
-        public int B()
+        public int BitCount()
         {
             int bits = 0;
             for (BigInteger v = value; v > 0; v >>= 1)
@@ -78,7 +78,7 @@ namespace App
         }
 
         /// <summary>The count of trailing zero bits.</summary>
-        public int b()
+        public int LowestSetBit()
         {
             int zeros = 0;
             if (value.IsZero)
@@ -93,7 +93,7 @@ namespace App
         }
 
         /// <summary>The digits in the given radix, upper case.</summary>
-        public string b(uint radix)
+        public string ToString(uint radix)
         {
             StringBuilder digits = new StringBuilder();
             BigInteger v = value;
@@ -107,7 +107,7 @@ namespace App
         }
 
         /// <summary>The magnitude's bytes, most significant first, without a leading zero byte.</summary>
-        public byte[] C()
+        public byte[] GetBytes()
         {
             byte[] bytes = value.ToByteArray();
             int length = bytes.Length;
@@ -124,31 +124,31 @@ namespace App
         }
 
         /// <summary>This number to the power exp, modulo mod.</summary>
-        public LargeNumber A(LargeNumber exp, LargeNumber mod)
+        public LargeNumber ModPow(LargeNumber exp, LargeNumber mod)
         {
             return new LargeNumber(BigInteger.ModPow(value, exp.value, mod.value));
         }
 
         /// <summary>The greatest common divisor.</summary>
-        public LargeNumber dj(LargeNumber other)
+        public LargeNumber Gcd(LargeNumber other)
         {
             return new LargeNumber(BigInteger.GreatestCommonDivisor(value, other.value));
         }
 
         /// <summary>Sets the given bit in place.</summary>
-        public void dj(uint bit)
+        public void SetBit(uint bit)
         {
             value |= BigInteger.One << (int)bit;
         }
 
         /// <summary>Adds 2 in place.</summary>
-        public void E()
+        public void AddTwo()
         {
             value += 2;
         }
 
         /// <summary>A uniform random value below 2^bits.</summary>
-        public static LargeNumber A(int bits, RandomNumberGenerator rand)
+        public static LargeNumber GenerateRandom(int bits, RandomNumberGenerator rand)
         {
             byte[] bytes = new byte[(bits + 7) / 8 + 1];
             rand.GetBytes(bytes);
@@ -157,20 +157,20 @@ namespace App
         }
 
         /// <summary>A random value of exactly the given bit length.</summary>
-        public static LargeNumber A(int bits)
+        public static LargeNumber GenerateOfBitLength(int bits)
         {
-            LargeNumber r = A(bits, RandomNumberGenerator.Create());
-            r.dj((uint)bits - 1);
+            LargeNumber r = GenerateRandom(bits, RandomNumberGenerator.Create());
+            r.SetBit((uint)bits - 1);
             return r;
         }
 
         /// <summary>A random secret below 2^bits.</summary>
-        public static LargeNumber b(int bits)
+        public static LargeNumber GenerateSecret(int bits)
         {
-            return A(bits, RandomNumberGenerator.Create());
+            return GenerateRandom(bits, RandomNumberGenerator.Create());
         }
 
-        private static uint[] SmallPrimes(uint limit)
+        private static uint[] PrimesBelow(uint limit)
         {
             List<uint> primes = new List<uint>();
             for (uint n = 2; n < limit; n++)
@@ -194,14 +194,14 @@ namespace App
                 this.modulus = modulus;
             }
 
-            public LargeNumber A(uint x, LargeNumber exp)
+            public LargeNumber Pow(uint x, LargeNumber exp)
             {
-                return ((LargeNumber)x).A(exp, modulus);
+                return ((LargeNumber)x).ModPow(exp, modulus);
             }
 
-            public LargeNumber B(LargeNumber x, LargeNumber exp)
+            public LargeNumber Pow(LargeNumber x, LargeNumber exp)
             {
-                return x.A(exp, modulus);
+                return x.ModPow(exp, modulus);
             }
         }
     }

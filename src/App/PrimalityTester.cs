@@ -9,7 +9,7 @@ namespace App
     {
         static int GetRoundCount(LargeNumber d, PortMode mm)
         {
-            int bitlen = (int)d.B(), prods;
+            int bitlen = (int)d.BitCount(), prods;
             if (bitlen <= 100)
             {
                 prods = 27;
@@ -92,9 +92,9 @@ namespace App
             /* returns true if prime number, else false */
             int pm = GetRoundCount(d, mm);
             LargeNumber d1 = (LargeNumber)d - (LargeNumber)1;
-            int bitlen2 = d1.b();
+            int bitlen2 = d1.LowestSetBit();
             LargeNumber remain = d1 >> bitlen2;
-            int bitlen1 = (int)d.B();
+            int bitlen1 = (int)d.BitCount();
 
             using RandomNumberGenerator rand = RandomNumberGenerator.Create();
             LargeNumber.ModPowContext red = new LargeNumber.ModPowContext(d);
@@ -102,10 +102,10 @@ namespace App
             for (int i = 0; i < pm; i++)
             {
                 do
-                    aa = LargeNumber.A(bitlen1, rand);
+                    aa = LargeNumber.GenerateRandom(bitlen1, rand);
                 while (aa <= (LargeNumber)1 || aa >= d);
-                if (aa.dj(d) != 1) return false;
-                LargeNumber b1 = red.B(aa, remain);
+                if (aa.Gcd(d) != 1) return false;
+                LargeNumber b1 = red.Pow(aa, remain);
                 if (b1 != 1)
                 {
                     bool b = false;
@@ -126,12 +126,12 @@ namespace App
             /* returns true if prime number, else false */
             int pm = GetRoundCount(d, mm);
             LargeNumber d1 = (LargeNumber)d - (LargeNumber)1;
-            int bitlen2 = d1.b();
+            int bitlen2 = d1.LowestSetBit();
             LargeNumber remain = d1 >> bitlen2;
             LargeNumber.ModPowContext red = new LargeNumber.ModPowContext(d);
             for (int i = 0; i < pm; i++)
             {
-                LargeNumber b = red.A(LargeNumber.dg[i], remain);
+                LargeNumber b = red.Pow(LargeNumber.SmallPrimes[i], remain);
                 if (b != 1)
                 {
                     bool bol = false;

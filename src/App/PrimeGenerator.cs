@@ -10,7 +10,7 @@ namespace App
         {
             if (thread_number == null) throw new ArgumentNullException(Resources2.Strings.CA());
             LargeNumber r = new LargeNumber((LargeNumber)thread_number);
-            r.dj(0);
+            r.SetBit(0);
             return r;
         }
     }
@@ -31,8 +31,8 @@ namespace App
     {
         protected virtual LargeNumber CreateCandidate(int bits, object thread_number)
         {
-            LargeNumber r = LargeNumber.A(bits);
-            r.dj(0);
+            LargeNumber r = LargeNumber.GenerateOfBitLength(bits);
+            r.SetBit(0);
             return r;
         }
 
@@ -43,7 +43,7 @@ namespace App
             LargeNumber m = CreateCandidate(bits, thread_number);
             uint bas = (uint)(m % 3234846615u);
             long pl = GetSieveLimit();
-            uint[] mods = LargeNumber.dg;
+            uint[] mods = LargeNumber.SmallPrimes;
             int lp = mods.Length;
             do
             {
@@ -55,7 +55,7 @@ namespace App
                 if (passed && IsCandidate(m, thread_number) && IsAcceptable(m)) return m;
                 bas += 2;
                 if (bas >= 3234846615u) bas -= 3234846615u;
-                m.E();
+                m.AddTwo();
             } while (true);
         }
 

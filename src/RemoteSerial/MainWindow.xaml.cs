@@ -1923,11 +1923,11 @@ namespace RemoteSerial
 								var modulus = new LargeNumber(parts[0], 16);
 								var generator = new LargeNumber(parts[1], 16);
 								var serverPublic = new LargeNumber(parts[2], 16);
-								LargeNumber secret = LargeNumber.b(bits);
-								LargeNumber clientPublic = generator.A(secret, modulus);
-								subscription.sec = clientPublic.b(16u);
-								LargeNumber shared = serverPublic.A(secret, modulus);
-								sessionKey = shared.C();
+								LargeNumber secret = LargeNumber.GenerateSecret(bits);
+								LargeNumber clientPublic = generator.ModPow(secret, modulus);
+								subscription.sec = clientPublic.ToString(16u);
+								LargeNumber shared = serverPublic.ModPow(secret, modulus);
+								sessionKey = shared.GetBytes();
 							}
 						}
 

@@ -197,13 +197,13 @@ namespace RemoteSerial
                             LargeNumber generator = new LargeNumber(es[1], 16);
                             LargeNumber serverPublic = new LargeNumber(es[2], 16);
 
-                            LargeNumber secret = LargeNumber.b(strn);
+                            LargeNumber secret = LargeNumber.GenerateSecret(strn);
 
-                            LargeNumber server_enc_key = generator.A(secret, modulus);
-                            gireq.sec = server_enc_key.b(16);
+                            LargeNumber server_enc_key = generator.ModPow(secret, modulus);
+                            gireq.sec = server_enc_key.ToString(16);
 
-                            LargeNumber server_key = serverPublic.A(secret, modulus);
-                            key = server_key.C();
+                            LargeNumber server_key = serverPublic.ModPow(secret, modulus);
+                            key = server_key.GetBytes();
                         }
                     }
                 }

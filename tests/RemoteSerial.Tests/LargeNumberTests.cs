@@ -17,15 +17,15 @@ namespace RemoteSerial.Tests
             // 2^128 - 159, a prime of 128 bits, in lower case as a server may send it.
             var modulus = new LargeNumber("ffffffffffffffffffffffffffffff61", 16);
             var generator = new LargeNumber("5", 16);
-            LargeNumber serverSecret = LargeNumber.b(128);
-            string serverPublic = generator.A(serverSecret, modulus).b(16);
+            LargeNumber serverSecret = LargeNumber.GenerateSecret(128);
+            string serverPublic = generator.ModPow(serverSecret, modulus).ToString(16);
 
             // The client's side, as SelectDeviceWindow.RunDiscovery makes it.
-            LargeNumber clientSecret = LargeNumber.b(128);
-            string clientPublic = generator.A(clientSecret, modulus).b(16);
-            byte[] clientKey = new LargeNumber(serverPublic, 16).A(clientSecret, modulus).C();
+            LargeNumber clientSecret = LargeNumber.GenerateSecret(128);
+            string clientPublic = generator.ModPow(clientSecret, modulus).ToString(16);
+            byte[] clientKey = new LargeNumber(serverPublic, 16).ModPow(clientSecret, modulus).GetBytes();
 
-            byte[] serverKey = new LargeNumber(clientPublic, 16).A(serverSecret, modulus).C();
+            byte[] serverKey = new LargeNumber(clientPublic, 16).ModPow(serverSecret, modulus).GetBytes();
             Assert.Equal(serverKey, clientKey);
             Assert.NotEqual(serverPublic, clientPublic);
         }
@@ -34,8 +34,8 @@ namespace RemoteSerial.Tests
         public void DigitsAndBytesFollowTheWireFormat()
         {
             var n = new LargeNumber("80fE", 16);
-            Assert.Equal("80FE", n.b(16u));
-            Assert.Equal(new byte[] { 0x80, 0xFE }, n.C());
+            Assert.Equal("80FE", n.ToString(16u));
+            Assert.Equal(new byte[] { 0x80, 0xFE }, n.GetBytes());
             Assert.Throws<FormatException>(() => new LargeNumber("12G4", 16));
             Assert.Throws<FormatException>(() => new LargeNumber("19", 8));
         }
@@ -61,7 +61,7 @@ namespace RemoteSerial.Tests
         {
             LargeNumber prime = new SievePrimeSearch().FindPrime(96);
 
-            Assert.Equal(96, prime.B());
+            Assert.Equal(96, prime.BitCount());
             Assert.True(PrimalityTester.IsProbablePrime(prime, PortMode.Closed));
         }
 

@@ -3,8 +3,8 @@ using System;
 namespace App
 {
 	/// <summary>
-	/// Excluded from CLS compliance checks, so non-CLS languages may reject this signature.
+	/// A primality test, as a prime search runs it on each candidate.
 	/// </summary>
 	[CLSCompliant(false)]
-	internal delegate bool RecordFilter(LargeNumber p0, PortMode p1);
+	internal delegate bool RecordFilter(LargeNumber candidate, PortMode mode);
 }

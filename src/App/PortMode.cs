@@ -1,7 +1,7 @@
 namespace App
 {
 	/// <summary>
-	/// Six port states; each state has a distinct alternate member beside it.
+	/// How sure a primality test must be: it sets how many rounds the test runs.
 	/// </summary>
 	internal enum PortMode
 	{

@@ -7,78 +7,78 @@ namespace App
     [CLSCompliant(false)]
     sealed class PrimalityTester
     {
-        static int GetRoundCount(LargeNumber d, PortMode mm)
+        static int GetRoundCount(LargeNumber d, PortMode mode)
         {
-            int bitlen = (int)d.BitCount(), prods;
+            int bitlen = d.BitCount(), rounds;
             if (bitlen <= 100)
             {
-                prods = 27;
+                rounds = 27;
             }
             else if (bitlen <= 150)
             {
-                prods = 18;
+                rounds = 18;
             }
             else if (bitlen <= 200)
             {
-                prods = 15;
+                rounds = 15;
             }
             else if (bitlen <= 250)
             {
-                prods = 12;
+                rounds = 12;
             }
             else if (bitlen <= 300)
             {
-                prods = 9;
+                rounds = 9;
             }
             else if (bitlen <= 350)
             {
-                prods = 8;
+                rounds = 8;
             }
             else if (bitlen <= 400)
             {
-                prods = 7;
+                rounds = 7;
             }
             else if (bitlen <= 500)
             {
-                prods = 6;
+                rounds = 6;
             }
             else if (bitlen <= 600)
             {
-                prods = 5;
+                rounds = 5;
             }
             else if (bitlen <= 800)
             {
-                prods = 4;
+                rounds = 4;
             }
             else if (bitlen <= 1250)
             {
-                prods = 3;
+                rounds = 3;
             }
             else
             {
-                prods = 2;
+                rounds = 2;
             }
-            switch (mm)
+            switch (mode)
             {
                 case PortMode.Open:
                     /* low error */
-                    prods >>= 2;
-                    if (prods == 0) return 1;
-                    return prods;
+                    rounds >>= 2;
+                    if (rounds == 0) return 1;
+                    return rounds;
                 case PortMode.OpenAlt:
                     /* medium error */
-                    prods >>= 1;
-                    if (prods == 0) return 1;
-                    return prods;
+                    rounds >>= 1;
+                    if (rounds == 0) return 1;
+                    return rounds;
                 case PortMode.Closed:
                     /* expected error */
-                    return prods;
+                    return rounds;
                 case PortMode.ClosedAlt:
                     /* high error */
-                    return prods = prods << 1;
+                    return rounds << 1;
                 case PortMode.Pending:
                     /* very high error */
-                    return prods = prods << 2;
+                    return rounds << 2;
                 case PortMode.PendingAlt:
                     throw new Exception(/* prime is not accurate */Resources2.Strings.W());
                 default:
@@ -87,60 +87,60 @@ namespace App
         }
 
 
-        public static bool IsProbablePrime(LargeNumber d, PortMode mm)
+        public static bool IsProbablePrime(LargeNumber d, PortMode mode)
         {
             /* returns true if prime number, else false */
-            int pm = GetRoundCount(d, mm);
-            LargeNumber d1 = (LargeNumber)d - (LargeNumber)1;
-            int bitlen2 = d1.LowestSetBit();
-            LargeNumber remain = d1 >> bitlen2;
-            int bitlen1 = (int)d.BitCount();
+            int rounds = GetRoundCount(d, mode);
+            LargeNumber d1 = d - 1;
+            int zeroBits = d1.LowestSetBit();
+            LargeNumber remain = d1 >> zeroBits;
+            int bitlen = d.BitCount();
 
             using RandomNumberGenerator rand = RandomNumberGenerator.Create();
-            LargeNumber.ModPowContext red = new LargeNumber.ModPowContext(d);
-            LargeNumber aa = null;
-            for (int i = 0; i < pm; i++)
+            LargeNumber.ModPowContext context = new LargeNumber.ModPowContext(d);
+            LargeNumber witness = null;
+            for (int i = 0; i < rounds; i++)
             {
                 do
-                    aa = LargeNumber.GenerateRandom(bitlen1, rand);
-                while (aa <= (LargeNumber)1 || aa >= d);
-                if (aa.Gcd(d) != 1) return false;
-                LargeNumber b1 = red.Pow(aa, remain);
-                if (b1 != 1)
+                    witness = LargeNumber.GenerateRandom(bitlen, rand);
+                while (witness <= 1 || witness >= d);
+                if (witness.Gcd(d) != 1) return false;
+                LargeNumber power = context.Pow(witness, remain);
+                if (power != 1)
                 {
-                    bool b = false;
-                    for (int j = 0; j < bitlen2; j++)
+                    bool passed = false;
+                    for (int j = 0; j < zeroBits; j++)
                     {
-                        if (b1 == d1) { b = true; break; }
-                        b1 = (b1 * b1) % d;
+                        if (power == d1) { passed = true; break; }
+                        power = (power * power) % d;
                     }
-                    if (!b) return false;
+                    if (!passed) return false;
                 }
             }
             return true;
         }
 
 
-        public static bool IsPrimeWithFixedBases(LargeNumber d, PortMode mm)
+        public static bool IsPrimeWithFixedBases(LargeNumber d, PortMode mode)
         {
             /* returns true if prime number, else false */
-            int pm = GetRoundCount(d, mm);
-            LargeNumber d1 = (LargeNumber)d - (LargeNumber)1;
-            int bitlen2 = d1.LowestSetBit();
-            LargeNumber remain = d1 >> bitlen2;
-            LargeNumber.ModPowContext red = new LargeNumber.ModPowContext(d);
-            for (int i = 0; i < pm; i++)
+            int rounds = GetRoundCount(d, mode);
+            LargeNumber d1 = d - 1;
+            int zeroBits = d1.LowestSetBit();
+            LargeNumber remain = d1 >> zeroBits;
+            LargeNumber.ModPowContext context = new LargeNumber.ModPowContext(d);
+            for (int i = 0; i < rounds; i++)
             {
-                LargeNumber b = red.Pow(LargeNumber.SmallPrimes[i], remain);
-                if (b != 1)
+                LargeNumber power = context.Pow(LargeNumber.SmallPrimes[i], remain);
+                if (power != 1)
                 {
-                    bool bol = false;
-                    for (int j = 0; j < bitlen2; j++)
+                    bool passed = false;
+                    for (int j = 0; j < zeroBits; j++)
                     {
-                        if (b == d1) { bol = true; break; }
-                        b = (b * b) % d;
+                        if (power == d1) { passed = true; break; }
+                        power = (power * power) % d;
                     }
-                    if (!bol) return false;
+                    if (!passed) return false;
                 }
             }
             return true;

@@ -6,10 +6,10 @@ namespace App
     [CLSCompliant(false)]
     class SeededPrimeSearch : SievePrimeSearch
     {
-        protected override LargeNumber CreateCandidate(int bits, object thread_number)
+        protected override LargeNumber CreateCandidate(int bits, object context)
         {
-            if (thread_number == null) throw new ArgumentNullException(Resources2.Strings.CA());
-            LargeNumber r = new LargeNumber((LargeNumber)thread_number);
+            if (context == null) throw new ArgumentNullException(Resources2.Strings.CA());
+            LargeNumber r = new LargeNumber((LargeNumber)context);
             r.SetBit(0);
             return r;
         }
@@ -29,7 +29,7 @@ namespace App
     [CLSCompliant(false)]
     class SievePrimeSearch : PrimeSearchBase
     {
-        protected virtual LargeNumber CreateCandidate(int bits, object thread_number)
+        protected virtual LargeNumber CreateCandidate(int bits, object context)
         {
             LargeNumber r = LargeNumber.GenerateOfBitLength(bits);
             r.SetBit(0);
@@ -38,27 +38,27 @@ namespace App
 
         public override LargeNumber FindPrime(int bits) { return this.FindPrimeFrom(bits, null); /* internal generation function */ }
 
-        public virtual LargeNumber FindPrimeFrom(int bits, object thread_number)
+        public virtual LargeNumber FindPrimeFrom(int bits, object context)
         {
-            LargeNumber m = CreateCandidate(bits, thread_number);
-            uint bas = (uint)(m % 3234846615u);
-            long pl = GetSieveLimit();
-            uint[] mods = LargeNumber.SmallPrimes;
-            int lp = mods.Length;
+            LargeNumber m = CreateCandidate(bits, context);
+            uint residue = (uint)(m % 3234846615u);
+            long limit = GetSieveLimit();
+            uint[] primes = LargeNumber.SmallPrimes;
+            int count = primes.Length;
             do
             {
-                bool passed = bas % 3 != 0 && bas % 5 != 0 && bas % 7 != 0 && bas % 11 != 0 && bas % 13 != 0
-                    && bas % 17 != 0 && bas % 19 != 0 && bas % 23 != 0 && bas % 29 != 0;
+                bool passed = residue % 3 != 0 && residue % 5 != 0 && residue % 7 != 0 && residue % 11 != 0 && residue % 13 != 0
+                    && residue % 17 != 0 && residue % 19 != 0 && residue % 23 != 0 && residue % 29 != 0;
                 /* product of the primes we've checked is 3234846615, continue small primes from here */
-                for (int i = 9; passed && i < lp && mods[i] <= pl; i++) if (m % mods[i] == 0) passed = false;
+                for (int i = 9; passed && i < count && primes[i] <= limit; i++) if (m % primes[i] == 0) passed = false;
                 /* larger primes or composites with large or no factors after here */
-                if (passed && IsCandidate(m, thread_number) && IsAcceptable(m)) return m;
-                bas += 2;
-                if (bas >= 3234846615u) bas -= 3234846615u;
+                if (passed && IsCandidate(m, context) && IsAcceptable(m)) return m;
+                residue += 2;
+                if (residue >= 3234846615u) residue -= 3234846615u;
                 m.AddTwo();
             } while (true);
         }
 
-        protected virtual bool IsCandidate(LargeNumber candidate, object thread_number) { return true; /* additional guard condition (e.g. safe prime) */ }
+        protected virtual bool IsCandidate(LargeNumber candidate, object context) { return true; /* additional guard condition (e.g. safe prime) */ }
     }
 }

@@ -20,7 +20,7 @@ namespace App
     class TransportHelper
     {
         //  method : GET, POST
-        private static HttpWebResponse GetResponse(string method, string url, byte[] data, int timeout, Dictionary<string, string> hrds,
+        private static HttpWebResponse GetResponse(string method, string url, byte[] data, int timeout, Dictionary<string, string> headers,
                 string user = null, string pass = null)
         {
             HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(url);
@@ -32,7 +32,7 @@ namespace App
             else webRequest.UseDefaultCredentials = true;
 
             webRequest.KeepAlive = false;
-            webRequest.Method = method.ToString();
+            webRequest.Method = method;
             webRequest.ProtocolVersion = HttpVersion.Version11;
             webRequest.CookieContainer = new CookieContainer();
             webRequest.Timeout = timeout + 5000;
@@ -52,53 +52,42 @@ namespace App
         }
 
         //  method : GET, POST
-        internal static byte[] SendRequestBytes(string method, string url, byte[] data, int timeout, Dictionary<string, string> hrds,
+        internal static byte[] SendRequestBytes(string method, string url, byte[] data, int timeout, Dictionary<string, string> headers,
             string user = null, string pass = null)
         {
-            byte[] ret = null;
+            HttpWebResponse resp = GetResponse(method, url, data, timeout, headers, user, pass);
 
-            try
+            // follow a single permanent redirect
+            if (resp.StatusCode == HttpStatusCode.MovedPermanently)
             {
-                HttpWebResponse resp = GetResponse(method, url, data, timeout, hrds, user, pass);
-
-                // follow a single permanent redirect
-                if (resp.StatusCode == HttpStatusCode.MovedPermanently)
-                {
-                    string location = resp.Headers[/* Location */Resources2.Strings.Y()];
-                    resp.Close();
-                    resp = GetResponse(method, location, data, timeout, hrds,
-                        user, pass);
-                }
-
-                using (resp)
-                using (MemoryStream ms = new MemoryStream())
-                {
-                    resp.GetResponseStream().CopyTo(ms);
-                    ret = ms.ToArray();
-                }
-            }
-            catch (Exception e)
-            {
-                throw e;
+                string location = resp.Headers[/* Location */Resources2.Strings.Y()];
+                resp.Close();
+                resp = GetResponse(method, location, data, timeout, headers,
+                    user, pass);
             }
 
-            return ret;
+            using (resp)
+            using (MemoryStream ms = new MemoryStream())
+            {
+                resp.GetResponseStream().CopyTo(ms);
+                return ms.ToArray();
+            }
         }
 
 
 
-        internal static byte[] ReceiveUdp(UdpClient udpc, byte[] data, int timeout)
+        internal static byte[] SendUdpAndReceive(UdpClient client, byte[] data, int timeout)
         {
             byte[] ret = null;
 
             try
             {
-                udpc.Send(data, data.Length);
+                client.Send(data, data.Length);
                 if (timeout > 0)
                 {
-                    udpc.Client.ReceiveTimeout = timeout + 3000;
-                    IPEndPoint ip = new IPEndPoint(IPAddress.Any, 0);
-                    ret = udpc.Receive(ref ip);
+                    client.Client.ReceiveTimeout = timeout + 3000;
+                    IPEndPoint from = new IPEndPoint(IPAddress.Any, 0);
+                    ret = client.Receive(ref from);
                 }
             }
             catch (Exception)
@@ -108,17 +97,17 @@ namespace App
             return ret;
         }
 
-        internal static byte[] SendUdpAndReceive(UdpClient udpc, IPEndPoint ip, byte[] data, int timeout)
+        internal static byte[] SendUdpAndReceive(UdpClient client, IPEndPoint endPoint, byte[] data, int timeout)
         {
             byte[] ret = null;
 
             try
             {
-                udpc.Send(data, data.Length, ip);
+                client.Send(data, data.Length, endPoint);
                 if (timeout > 0)
                 {
-                    udpc.Client.ReceiveTimeout = timeout + 3000;
-                    ret = udpc.Receive(ref ip);
+                    client.Client.ReceiveTimeout = timeout + 3000;
+                    ret = client.Receive(ref endPoint);
                 }
             }
             catch (Exception)
@@ -128,18 +117,18 @@ namespace App
             return ret;
         }
 
-        internal static byte[] ReceiveUdpFrom(UdpClient udpc, IPEndPoint ip, int timeout)
+        internal static byte[] ReceiveUdpFrom(UdpClient client, IPEndPoint endPoint, int timeout)
         {
             byte[] ret = null;
 
             try
             {
-                udpc.Client.ReceiveTimeout = timeout;
-                if (ip == null)
+                client.Client.ReceiveTimeout = timeout;
+                if (endPoint == null)
                 {
-                    ip = new IPEndPoint(IPAddress.Any, 0);
+                    endPoint = new IPEndPoint(IPAddress.Any, 0);
                 }
-                ret = udpc.Receive(ref ip);
+                ret = client.Receive(ref endPoint);
             }
             catch (Exception)
             {
@@ -178,9 +167,9 @@ namespace App
                 aes.IV = new byte[16];
                 aes.Mode = CipherMode.ECB;
                 aes.Padding = PaddingMode.None;
-                var encryptor = aes.CreateDecryptor(aes.Key, aes.IV);
+                var decryptor = aes.CreateDecryptor(aes.Key, aes.IV);
                 using (var dstream = new MemoryStream())
-                using (var cstream = new CryptoStream(dstream, encryptor, CryptoStreamMode.Write))
+                using (var cstream = new CryptoStream(dstream, decryptor, CryptoStreamMode.Write))
                 {
                     cstream.Write(data, 0, data.Length);
                     byte[] dec = dstream.ToArray();
@@ -205,83 +194,79 @@ namespace App
             public string url { get; set; }
         }
 
-        public static bool CheckForUpdate(Dispatcher disp, string surl, int sport, string regkey, string company, string curVersion)
+        public static bool CheckForUpdate(Dispatcher dispatcher, string server, int port, string registryKey, string company, string currentVersion)
         {
             bool ret = false;
-            RegistryKey rk_w = null;
+            RegistryKey key = null;
             try
             {
-                string skv = null;
-                rk_w = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(regkey, true);
-                if (rk_w != null)
+                string lastCheck = null;
+                key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(registryKey, true);
+                if (key != null)
                 {
                     try
                     {
-                        skv = rk_w.GetValue(/* lastTimeUpdateCheck_ */Resources2.Strings.y() + company) as string;
+                        lastCheck = key.GetValue(/* lastTimeUpdateCheck_ */Resources2.Strings.y() + company) as string;
                     }
                     catch
                     { }
                 }
 
-                if (rk_w == null)
+                if (key == null)
                 {
                     try
                     {
-                        rk_w = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(regkey);
+                        key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(registryKey);
                     }
                     catch
                     { }
                 }
 
-                string dt = DateTime.Now.ToString(/* yyyyMMdd */Resources2.Strings.Z());
+                string today = DateTime.Now.ToString(/* yyyyMMdd */Resources2.Strings.Z());
 
-                if (skv == null || !skv.Equals(dt))
+                if (lastCheck == null || !lastCheck.Equals(today))
                 {
 
                     // ignore failure if it occurs
-                    Dictionary<string, string> hrds = new Dictionary<string, string>();
-                    hrds.Add(/* Content-Type */Resources2.Strings.z(), Resources2.Strings.x());
+                    Dictionary<string, string> headers = new Dictionary<string, string>();
+                    headers.Add(/* Content-Type */Resources2.Strings.z(), Resources2.Strings.x());
 
-                    GetUpdateVersionRequest vreq = new GetUpdateVersionRequest { company = company, category = /* win_app_remote_serial */Resources2.Strings.aA() };
-                    string sreq = ServiceStack.Text.JsonSerializer.SerializeToString(vreq);
-                    byte[] breq = Encoding.UTF8.GetBytes(sreq);
-                    string turl = String.Format(Resources2.Strings.aa(), surl, sport);
+                    GetUpdateVersionRequest request = new GetUpdateVersionRequest { company = company, category = /* win_app_remote_serial */Resources2.Strings.aA() };
+                    string json = ServiceStack.Text.JsonSerializer.SerializeToString(request);
+                    byte[] data = Encoding.UTF8.GetBytes(json);
+                    string baseUrl = String.Format(Resources2.Strings.aa(), server, port);
 
-                    byte[] rin = SendRequestBytes(/* POST */Resources2.Strings.X(), turl + /* /v1/misc/get_update_version/ */Resources2.Strings.aB(), breq, 10000, hrds);
+                    byte[] response = SendRequestBytes(/* POST */Resources2.Strings.X(), baseUrl + /* /v1/misc/get_update_version/ */Resources2.Strings.aB(), data, 10000, headers);
 
-                    if (rin != null)
+                    if (response != null)
                     {
-                        GetUpdateVersionResponse de = null;
-                        if (rin != null)
+                        GetUpdateVersionResponse update = JsonSerializer.DeserializeFromString<GetUpdateVersionResponse>(Encoding.UTF8.GetString(response));
+                        if (update != null && update.version != null && update.url != null)
                         {
-                            de = JsonSerializer.DeserializeFromString<GetUpdateVersionResponse>(Encoding.UTF8.GetString(rin));
-                            if (de != null && de.version != null && de.url != null)
+                            if (!update.version.Equals(currentVersion))
                             {
-                                if (!de.version.Equals(curVersion))
-                                {
-                                    disp.Invoke(DispatcherPriority.Normal, new DispatcherOperationCallback(
-                                        delegate
+                                dispatcher.Invoke(DispatcherPriority.Normal, new DispatcherOperationCallback(
+                                    delegate
+                                    {
+                                        MessageBoxResult answer = MessageBox.Show(String.Format(/* New version {0} is available!\n\nGo to website to download now? */Resources2.Strings.bX(), update.version), /* Update | RemoteSerial */Resources2.Strings.bx(), MessageBoxButton.YesNoCancel);
+                                        if (answer == MessageBoxResult.Yes)
                                         {
-                                            MessageBoxResult answer = MessageBox.Show(String.Format(/* New version {0} is available!\n\nGo to website to download now? */Resources2.Strings.bX(), de.version), /* Update | RemoteSerial */Resources2.Strings.bx(), MessageBoxButton.YesNoCancel);
-                                            if (answer == MessageBoxResult.Yes)
-                                            {
-                                                Process.Start(turl + de.url);
-                                                ret = true;
-                                            }
+                                            Process.Start(baseUrl + update.url);
+                                            ret = true;
+                                        }
 
-                                            if (answer == MessageBoxResult.No && rk_w != null)
+                                        if (answer == MessageBoxResult.No && key != null)
+                                        {
+                                            try
                                             {
-                                                try
-                                                {
-                                                    rk_w.SetValue(/* lastTimeUpdateCheck_ */ Resources2.Strings.y() + company, dt, RegistryValueKind.String);
-                                                }
-                                                catch
-                                                { }
+                                                key.SetValue(/* lastTimeUpdateCheck_ */ Resources2.Strings.y() + company, today, RegistryValueKind.String);
                                             }
-                                            return 0;
-                                        }), null);
+                                            catch
+                                            { }
+                                        }
+                                        return 0;
+                                    }), null);
 
-                                }
                             }
                         }
                     }
@@ -292,7 +277,7 @@ namespace App
             }
             finally
             {
-                if (rk_w != null) rk_w.Close();
+                if (key != null) key.Close();
             }
 
             return ret;

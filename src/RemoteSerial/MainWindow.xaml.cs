@@ -841,7 +841,7 @@ namespace RemoteSerial
 				}
 				else
 				{
-					response = TransportHelper.ReceiveUdp(publishClient, data, 3000);
+					response = TransportHelper.SendUdpAndReceive(publishClient, data, 3000);
 				}
 
 				if (response != null)
@@ -882,7 +882,7 @@ namespace RemoteSerial
 				}
 				else
 				{
-					response = TransportHelper.ReceiveUdp(publishClient, data, 3000);
+					response = TransportHelper.SendUdpAndReceive(publishClient, data, 3000);
 				}
 
 				if (response != null)
@@ -1027,7 +1027,7 @@ namespace RemoteSerial
 				}
 				else
 				{
-					response = TransportHelper.ReceiveUdp(publishClient, data, 5000);
+					response = TransportHelper.SendUdpAndReceive(publishClient, data, 5000);
 				}
 
 				if (response != null)
@@ -1257,7 +1257,7 @@ namespace RemoteSerial
 					}
 					else
 					{
-						TransportHelper.ReceiveUdp(publishClient, data, 10000);
+						TransportHelper.SendUdpAndReceive(publishClient, data, 10000);
 					}
 
 					ShowActivity();
@@ -1537,12 +1537,12 @@ namespace RemoteSerial
 					{
 						if (resendQueued)
 						{
-							response = TransportHelper.ReceiveUdp(publishClient, data, 10000);
-							response = TransportHelper.ReceiveUdp(publishClient, data, 10000);
+							response = TransportHelper.SendUdpAndReceive(publishClient, data, 10000);
+							response = TransportHelper.SendUdpAndReceive(publishClient, data, 10000);
 							txBytes += length * 2;
 						}
 
-						response = TransportHelper.ReceiveUdp(publishClient, data, 10000);
+						response = TransportHelper.SendUdpAndReceive(publishClient, data, 10000);
 					}
 
 					if (!isResend)
@@ -1843,7 +1843,7 @@ namespace RemoteSerial
 					}
 					else
 					{
-						response = TransportHelper.ReceiveUdp(subscribeClient, data, subscribeTimeout);
+						response = TransportHelper.SendUdpAndReceive(subscribeClient, data, subscribeTimeout);
 					}
 
 					SubscribeResponse subscribeResponse = null;

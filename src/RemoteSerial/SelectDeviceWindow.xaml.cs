@@ -171,7 +171,7 @@ namespace RemoteSerial
             }
             else
             {
-                data = TransportHelper.ReceiveUdp(udpClient, Encoding.UTF8.GetBytes(JsonSerializer.SerializeToString(gireq)), timeout);
+                data = TransportHelper.SendUdpAndReceive(udpClient, Encoding.UTF8.GetBytes(JsonSerializer.SerializeToString(gireq)), timeout);
             }
             gireq.secid = null;
 
@@ -243,7 +243,7 @@ namespace RemoteSerial
                 }
                 else
                 {
-                    data = TransportHelper.ReceiveUdp(udpClient, data, timeout);
+                    data = TransportHelper.SendUdpAndReceive(udpClient, data, timeout);
                 }
 
                 if (data != null)
@@ -310,7 +310,7 @@ namespace RemoteSerial
                 }
                 else
                 {
-                    data = TransportHelper.ReceiveUdp(udpClient, data, timeout);
+                    data = TransportHelper.SendUdpAndReceive(udpClient, data, timeout);
                 }
 
                 if (data != null)

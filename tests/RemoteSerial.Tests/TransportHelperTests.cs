@@ -97,7 +97,7 @@ namespace RemoteSerial.Tests
                 });
                 connected.Connect(serverEndPoint);
 
-                byte[] first = TransportHelper.ReceiveUdp(connected, Encoding.ASCII.GetBytes("one"), 1000);
+                byte[] first = TransportHelper.SendUdpAndReceive(connected, Encoding.ASCII.GetBytes("one"), 1000);
                 byte[] second = TransportHelper.SendUdpAndReceive(unconnected, serverEndPoint, Encoding.ASCII.GetBytes("two"), 1000);
 
                 Assert.True(echo.Wait(5000));

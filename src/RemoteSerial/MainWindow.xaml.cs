@@ -35,7 +35,7 @@ namespace RemoteSerial
 		private bool running;
 		private string gid = null;
 		private string serverHost;
-		private Dictionary<string, string> vbRawScanCodes;
+		private Dictionary<string, string> requestHeaders;
 		private string pendingText;
 		private byte[] pendingRaw;
 		private string queuedText;
@@ -53,7 +53,7 @@ namespace RemoteSerial
 		private DateTime connectTime;
 		private SelectDeviceWindow selectDeviceWindow;
 		private VSPortLib.VSPortAx virtualPort;
-		private NamedPipeServerStream pipeSever;
+		private NamedPipeServerStream pipeServer;
 		private UdpClient publishClient;
 		private UdpClient subscribeClient;
 		private UdpClient p2pClient;
@@ -134,8 +134,8 @@ namespace RemoteSerial
 				this.Height = 500;
 			}
 
-			vbRawScanCodes = new Dictionary<string, string>();
-			vbRawScanCodes.Add("VB_DATA_SEND_PRESSED", "VB_DATA_SEND_PRESSED");
+			requestHeaders = new Dictionary<string, string>();
+			requestHeaders.Add("VB_DATA_SEND_PRESSED", "VB_DATA_SEND_PRESSED");
 
 			LoadSettings();
 
@@ -195,22 +195,22 @@ namespace RemoteSerial
 			{
 				while (true)
 				{
-					pipeSever = new NamedPipeServerStream(Strings.ao(), PipeDirection.InOut);
-					pipeSever.WaitForConnection();
+					pipeServer = new NamedPipeServerStream(Strings.ao(), PipeDirection.InOut);
+					pipeServer.WaitForConnection();
 
 					try
 					{
-						var sr = new StreamReader(pipeSever);
+						var sr = new StreamReader(pipeServer);
 
-						string temp;
-						while ((temp = sr.ReadLine()) != null)
+						string line;
+						while ((line = sr.ReadLine()) != null)
 						{
-							string[] items = temp.Split(new char[] { ';' });
+							string[] items = line.Split(new char[] { ';' });
 
 							bool connect = false;
 							bool disconnect = false;
-							string parm = null;
-							string parm2 = null;
+							string portName = null;
+							string deviceId = null;
 							foreach (string item in items)
 							{
 								string opt = item.ToLower().Trim();
@@ -219,12 +219,12 @@ namespace RemoteSerial
 								{
 									if (args[0].Equals(Strings.aP()))
 									{
-										parm2 = args[1];
+										deviceId = args[1];
 									}
 
 									if (args[0].Equals(Strings.ap()))
 									{
-										parm = args[1].ToUpper();
+										portName = args[1].ToUpper();
 									}
 								}
 
@@ -239,22 +239,22 @@ namespace RemoteSerial
 								}
 							}
 
-							if (parm != null)
+							if (portName != null)
 							{
 								this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new System.Windows.Threading.DispatcherOperationCallback(delegate
 								{
-									HostTextBox.Text = parm;
+									HostTextBox.Text = portName;
 									return null;
-								}), new object[] { parm });
+								}), new object[] { portName });
 							}
 
-							if (parm2 != null)
+							if (deviceId != null)
 							{
 								this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new System.Windows.Threading.DispatcherOperationCallback(delegate
 								{
-									DeviceIdTextBox.Text = parm2;
+									DeviceIdTextBox.Text = deviceId;
 									return null;
-								}), new object[] { parm2 });
+								}), new object[] { deviceId });
 							}
 
 							if (connect)
@@ -285,23 +285,23 @@ namespace RemoteSerial
 						}
 					}
 
-					catch (Exception ex)
+					catch (Exception)
 					{
 					}
 
 					try
 					{
-						pipeSever.Close();
-						pipeSever = null;
+						pipeServer.Close();
+						pipeServer = null;
 					}
 
-					catch (Exception ex)
+					catch (Exception)
 					{
 					}
 				}
 			}
 
-			catch (Exception ex)
+			catch (Exception)
 			{
 			}
 		}
@@ -322,7 +322,7 @@ namespace RemoteSerial
 						TitleImage.Height = 45;
 					}
 
-					catch (Exception ex)
+					catch (Exception)
 					{
 					}
 				}
@@ -337,7 +337,7 @@ namespace RemoteSerial
 						this.Icon = BitmapFrame.Create(resourceStream);
 					}
 
-					catch (Exception ex)
+					catch (Exception)
 					{
 					}
 				}
@@ -350,10 +350,10 @@ namespace RemoteSerial
 				{
 					using (var reader = new StreamReader(resourceStream))
 					{
-						string temp;
-						while ((temp = reader.ReadLine()) != null)
+						string line;
+						while ((line = reader.ReadLine()) != null)
 						{
-							var parts = temp.Split(new char[] { '=' });
+							var parts = line.Split(new char[] { '=' });
 							if (parts.Length == 2)
 							{
 								if (parts[0].Equals("ChannelHost"))
@@ -711,8 +711,7 @@ namespace RemoteSerial
 
 		private bool ConfirmDisconnect()
 		{
-			bool confirmed = true;
-			return confirmed;
+			return true;
 		}
 
 		void DisconnectButton_Click(object sender, RoutedEventArgs e)
@@ -837,7 +836,7 @@ namespace RemoteSerial
 				byte[] response = null;
 				if (useHttp)
 				{
-					response = TransportHelper.SendRequestBytes(Strings.X(), Strings.BL() + serverHost + uri, data, 3000, vbRawScanCodes, null, null);
+					response = TransportHelper.SendRequestBytes(Strings.X(), Strings.BL() + serverHost + uri, data, 3000, requestHeaders, null, null);
 				}
 				else
 				{
@@ -878,7 +877,7 @@ namespace RemoteSerial
 				byte[] response = null;
 				if (useHttp)
 				{
-					response = TransportHelper.SendRequestBytes(Strings.X(), Strings.BL() + serverHost + uri, data, 3000, vbRawScanCodes, null, null);
+					response = TransportHelper.SendRequestBytes(Strings.X(), Strings.BL() + serverHost + uri, data, 3000, requestHeaders, null, null);
 				}
 				else
 				{
@@ -921,7 +920,7 @@ namespace RemoteSerial
 					byte[] response = null;
 					if (useHttp)
 					{
-						response = TransportHelper.SendRequestBytes(Strings.X(), Strings.BL() + serverHost + uri, data, 3000, vbRawScanCodes, null, null);
+						response = TransportHelper.SendRequestBytes(Strings.X(), Strings.BL() + serverHost + uri, data, 3000, requestHeaders, null, null);
 					}
 					else
 					{
@@ -1023,7 +1022,7 @@ namespace RemoteSerial
 				byte[] response = null;
 				if (useHttp)
 				{
-					response = TransportHelper.SendRequestBytes(Strings.X(), Strings.BL() + serverHost + uri, data, 3000, vbRawScanCodes, null, null);
+					response = TransportHelper.SendRequestBytes(Strings.X(), Strings.BL() + serverHost + uri, data, 3000, requestHeaders, null, null);
 				}
 				else
 				{
@@ -1253,7 +1252,7 @@ namespace RemoteSerial
 					byte[] data = Encoding.UTF8.GetBytes(json);
 					if (useHttp)
 					{
-						TransportHelper.SendRequestBytes(Strings.X(), Strings.BL() + serverHost + Strings.BN(), data, 10000, vbRawScanCodes, null, null);
+						TransportHelper.SendRequestBytes(Strings.X(), Strings.BL() + serverHost + Strings.BN(), data, 10000, requestHeaders, null, null);
 					}
 					else
 					{
@@ -1531,7 +1530,7 @@ namespace RemoteSerial
 					byte[] response = null;
 					if (useHttp)
 					{
-						response = TransportHelper.SendRequestBytes(Strings.X(), Strings.BL() + serverHost + Strings.BN(), data, 10000, vbRawScanCodes, null, null);
+						response = TransportHelper.SendRequestBytes(Strings.X(), Strings.BL() + serverHost + Strings.BN(), data, 10000, requestHeaders, null, null);
 					}
 					else
 					{
@@ -1839,7 +1838,7 @@ namespace RemoteSerial
 					byte[] response = null;
 					if (useHttp)
 					{
-						response = TransportHelper.SendRequestBytes(Strings.X(), Strings.BL() + serverHost + Strings.bK(), data, int.Parse(subscription.to), vbRawScanCodes, null, null);
+						response = TransportHelper.SendRequestBytes(Strings.X(), Strings.BL() + serverHost + Strings.bK(), data, int.Parse(subscription.to), requestHeaders, null, null);
 					}
 					else
 					{
@@ -2136,7 +2135,7 @@ namespace RemoteSerial
 
 			try
 			{
-				pipeSever.Close();
+				pipeServer.Close();
 			}
 			catch (Exception)
 			{

@@ -23,9 +23,9 @@ namespace RemoteSerial
     /// </summary>
     public partial class SelectDeviceWindow : Window
     {
-        private string ip;
+        private string server;
         private int port;
-        private bool isTCP;
+        private bool useHttp;
 
         [Obfuscation(Exclude = true, ApplyToMembers = true)]
         class GetInfoRequest
@@ -88,12 +88,12 @@ namespace RemoteSerial
         private ObservableCollection<Device> _devices = new ObservableCollection<Device>();
         public ObservableCollection<Device> Devices { get { return _devices; } set { _devices = value; } }  // .NET compat.
 
-        public SelectDeviceWindow(string ip, int port, bool isTCP)
+        public SelectDeviceWindow(string server, int port, bool useHttp)
         {
             InitializeComponent();
-            this.ip = ip;
+            this.server = server;
             this.port = port;
-            this.isTCP = isTCP;
+            this.useHttp = useHttp;
         }
 
         private void SelectDeviceListView_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -110,14 +110,14 @@ namespace RemoteSerial
         public static string CreateMD5(string username, string password, string method, string uri,
                 string realm, string nonce)
         {
-            using MD5 md = MD5.Create();
-            string us = username + /* : */Resources2.Strings.ab() + realm + /* : */Resources2.Strings.ab() + password;
-            string HA1 = BitConverter.ToString(md.ComputeHash(Encoding.ASCII.GetBytes(us))).Replace(/* - */Resources2.Strings.aC(), string.Empty).ToLower();
-            string txt = method.ToUpper() + /* : */Resources2.Strings.ab() + uri;
-            string HA2 = BitConverter.ToString(md.ComputeHash(Encoding.ASCII.GetBytes(txt))).Replace(/* - */Resources2.Strings.aC(), string.Empty).ToLower();
-            string rv = HA1 + /* : */Resources2.Strings.ab() + nonce;
-            rv += /* : */Resources2.Strings.ab() + HA2;
-            return BitConverter.ToString(md.ComputeHash(Encoding.ASCII.GetBytes(rv))).Replace(/* - */Resources2.Strings.aC(), string.Empty).ToLower();
+            using MD5 md5 = MD5.Create();
+            string a1 = username + /* : */Resources2.Strings.ab() + realm + /* : */Resources2.Strings.ab() + password;
+            string HA1 = BitConverter.ToString(md5.ComputeHash(Encoding.ASCII.GetBytes(a1))).Replace(/* - */Resources2.Strings.aC(), string.Empty).ToLower();
+            string a2 = method.ToUpper() + /* : */Resources2.Strings.ab() + uri;
+            string HA2 = BitConverter.ToString(md5.ComputeHash(Encoding.ASCII.GetBytes(a2))).Replace(/* - */Resources2.Strings.aC(), string.Empty).ToLower();
+            string combined = HA1 + /* : */Resources2.Strings.ab() + nonce;
+            combined += /* : */Resources2.Strings.ab() + HA2;
+            return BitConverter.ToString(md5.ComputeHash(Encoding.ASCII.GetBytes(combined))).Replace(/* - */Resources2.Strings.aC(), string.Empty).ToLower();
         }
 
         private void refreshButton_Click(object sender, RoutedEventArgs e)
@@ -144,102 +144,102 @@ namespace RemoteSerial
         private void RunDiscovery(string username, string password)
         {
             UdpClient udpClient = null;
-            Dictionary<string, string> hrds = null;
+            Dictionary<string, string> headers = null;
 
             // ignore failure if it occurs
-            if (isTCP)
+            if (useHttp)
             {
-                hrds = new Dictionary<string, string>();
-                hrds.Add(/* Content-Type */Resources2.Strings.z(), Resources2.Strings.x());
+                headers = new Dictionary<string, string>();
+                headers.Add(/* Content-Type */Resources2.Strings.z(), Resources2.Strings.x());
             }
-            else udpClient = new UdpClient(ip, port);
+            else udpClient = new UdpClient(server, port);
 
 
-            GetInfoRequest gireq = new GetInfoRequest { secid = Resources2.Strings.bj() };
+            GetInfoRequest request = new GetInfoRequest { secid = Resources2.Strings.bj() };
 
             int timeout = 10000;
             byte[] key = null;
-            string turi = Resources2.Strings.bY();
+            string uri = Resources2.Strings.bY();
 
             byte[] data = null;
 
-            if (isTCP)
+            if (useHttp)
             {
-                data = TransportHelper.SendRequestBytes(/* POST */Resources2.Strings.X(), /* http:// */Resources2.Strings.BL() + ip +
-                    /* : */Resources2.Strings.ab() + port + turi, Encoding.UTF8.GetBytes(JsonSerializer.SerializeToString(gireq)),
-                     timeout, hrds);
+                data = TransportHelper.SendRequestBytes(/* POST */Resources2.Strings.X(), /* http:// */Resources2.Strings.BL() + server +
+                    /* : */Resources2.Strings.ab() + port + uri, Encoding.UTF8.GetBytes(JsonSerializer.SerializeToString(request)),
+                     timeout, headers);
             }
             else
             {
-                data = TransportHelper.SendUdpAndReceive(udpClient, Encoding.UTF8.GetBytes(JsonSerializer.SerializeToString(gireq)), timeout);
+                data = TransportHelper.SendUdpAndReceive(udpClient, Encoding.UTF8.GetBytes(JsonSerializer.SerializeToString(request)), timeout);
             }
-            gireq.secid = null;
+            request.secid = null;
 
-            GetInfoResponse gire = null;
+            GetInfoResponse response = null;
             if (data != null)
             {
-                gire = JsonSerializer.DeserializeFromString<GetInfoResponse>(Encoding.UTF8.GetString(data));
-                if (gire != null)
+                response = JsonSerializer.DeserializeFromString<GetInfoResponse>(Encoding.UTF8.GetString(data));
+                if (response != null)
                 {
-                    if (gire.secid != null)
+                    if (response.secid != null)
                     {
-                        gireq.secid = gire.secid;
+                        request.secid = response.secid;
                     }
 
-                    if (gire.sec != null)
+                    if (response.sec != null)
                     {
-                        string[] es = gire.sec.Split(new char[] { ';' });
-                        if (es.Length == 3)
+                        string[] parts = response.sec.Split(new char[] { ';' });
+                        if (parts.Length == 3)
                         {
-                            int strn = 128;
+                            int bits = 128;
 
-                            LargeNumber modulus = new LargeNumber(es[0], 16);
-                            LargeNumber generator = new LargeNumber(es[1], 16);
-                            LargeNumber serverPublic = new LargeNumber(es[2], 16);
+                            LargeNumber modulus = new LargeNumber(parts[0], 16);
+                            LargeNumber generator = new LargeNumber(parts[1], 16);
+                            LargeNumber serverPublic = new LargeNumber(parts[2], 16);
 
-                            LargeNumber secret = LargeNumber.GenerateSecret(strn);
+                            LargeNumber secret = LargeNumber.GenerateSecret(bits);
 
-                            LargeNumber server_enc_key = generator.ModPow(secret, modulus);
-                            gireq.sec = server_enc_key.ToString(16);
+                            LargeNumber clientPublic = generator.ModPow(secret, modulus);
+                            request.sec = clientPublic.ToString(16);
 
-                            LargeNumber server_key = serverPublic.ModPow(secret, modulus);
-                            key = server_key.GetBytes();
+                            LargeNumber shared = serverPublic.ModPow(secret, modulus);
+                            key = shared.GetBytes();
                         }
                     }
                 }
             }
 
 
-            bool okDone = gireq.secid != null && gireq.sec != null;
+            bool canProceed = request.secid != null && request.sec != null;
 
-            GetInfoRequest gireqin = new GetInfoRequest { username = username, aid = username };
-            if (!isTCP) gireqin.uri = turi;
+            GetInfoRequest innerRequest = new GetInfoRequest { username = username, aid = username };
+            if (!useHttp) innerRequest.uri = uri;
 
-            if (okDone)
+            if (canProceed)
             {
-                okDone = false;
+                canProceed = false;
 
-                string enc = JsonSerializer.SerializeToString(gireqin);
-                while ((enc.Length & 15) != 0)
+                string json = JsonSerializer.SerializeToString(innerRequest);
+                while ((json.Length & 15) != 0)
                 {
-                    enc += /* ' ' */Resources2.Strings.bC();
+                    json += /* ' ' */Resources2.Strings.bC();
                 }
 
-                data = Encoding.ASCII.GetBytes(enc);
+                data = Encoding.ASCII.GetBytes(json);
 
                 // encrypt msg.
                 TransportHelper.EncryptInPlace(data, key);
 
-                gireq.sm = Convert.ToBase64String(data);
+                request.sm = Convert.ToBase64String(data);
 
-                data = Encoding.UTF8.GetBytes(JsonSerializer.SerializeToString(gireq));
+                data = Encoding.UTF8.GetBytes(JsonSerializer.SerializeToString(request));
 
-                gireq.sec = null;
+                request.sec = null;
 
-                if (isTCP)
+                if (useHttp)
                 {
-                    data = TransportHelper.SendRequestBytes(/* POST */Resources2.Strings.X(), /* http:// */Resources2.Strings.BL() + ip +
-                        /* : */Resources2.Strings.ab() + port + Resources2.Strings.bY(), data, timeout, hrds);
+                    data = TransportHelper.SendRequestBytes(/* POST */Resources2.Strings.X(), /* http:// */Resources2.Strings.BL() + server +
+                        /* : */Resources2.Strings.ab() + port + Resources2.Strings.bY(), data, timeout, headers);
                 }
                 else
                 {
@@ -248,65 +248,65 @@ namespace RemoteSerial
 
                 if (data != null)
                 {
-                    gire = JsonSerializer.DeserializeFromString<GetInfoResponse>(Encoding.UTF8.GetString(data));
-                    if (gire != null)
+                    response = JsonSerializer.DeserializeFromString<GetInfoResponse>(Encoding.UTF8.GetString(data));
+                    if (response != null)
                     {
-                        if (gire.sm != null)
+                        if (response.sm != null)
                         {
                             // decrypt
-                            data = Convert.FromBase64String(gire.sm);
+                            data = Convert.FromBase64String(response.sm);
                             TransportHelper.DecryptInPlace(data, key);
 
-                            GetInfoResponse giresr = JsonSerializer.DeserializeFromString<GetInfoResponse>(Encoding.UTF8.GetString(data));
+                            GetInfoResponse innerResponse = JsonSerializer.DeserializeFromString<GetInfoResponse>(Encoding.UTF8.GetString(data));
 
-                            if (giresr.e != null)
+                            if (innerResponse.e != null)
                             {
-                                gire.e = giresr.e;
+                                response.e = innerResponse.e;
                             }
 
-                            if (giresr.nonce != null)
+                            if (innerResponse.nonce != null)
                             {
-                                gire.nonce = giresr.nonce;
+                                response.nonce = innerResponse.nonce;
                             }
-                            if (giresr.realm != null)
+                            if (innerResponse.realm != null)
                             {
-                                gire.realm = giresr.realm;
+                                response.realm = innerResponse.realm;
                             }
                         }
 
-                        if (gire.e != null && gire.e.Equals(/* RemotelyProtected */Resources2.Strings.by()) && gire.nonce != null && gire.realm != null)
+                        if (response.e != null && response.e.Equals(/* RemotelyProtected */Resources2.Strings.by()) && response.nonce != null && response.realm != null)
                         {
-                            string md5 = SelectDeviceWindow.CreateMD5(username, password, /* POST */Resources2.Strings.X(), turi, gire.realm, gire.nonce);
-                            gireqin.nonce = gire.nonce;
-                            gireqin.response = md5;
-                            okDone = true;
+                            string md5 = SelectDeviceWindow.CreateMD5(username, password, /* POST */Resources2.Strings.X(), uri, response.realm, response.nonce);
+                            innerRequest.nonce = response.nonce;
+                            innerRequest.response = md5;
+                            canProceed = true;
                         }
                     }
                 }
             }
 
 
-            if (okDone)
+            if (canProceed)
             {
-                string enc = JsonSerializer.SerializeToString(gireqin);
-                while ((enc.Length & 15) != 0)
+                string json = JsonSerializer.SerializeToString(innerRequest);
+                while ((json.Length & 15) != 0)
                 {
-                    enc += /* ' ' */Resources2.Strings.bC();
+                    json += /* ' ' */Resources2.Strings.bC();
                 }
 
-                data = Encoding.ASCII.GetBytes(enc);
+                data = Encoding.ASCII.GetBytes(json);
 
                 // encrypt msg.
                 TransportHelper.EncryptInPlace(data, key);
 
-                gireq.sm = Convert.ToBase64String(data);
+                request.sm = Convert.ToBase64String(data);
 
-                data = Encoding.UTF8.GetBytes(JsonSerializer.SerializeToString(gireq));
+                data = Encoding.UTF8.GetBytes(JsonSerializer.SerializeToString(request));
 
-                if (isTCP)
+                if (useHttp)
                 {
-                    data = TransportHelper.SendRequestBytes(/* POST */Resources2.Strings.X(), /* http:// */Resources2.Strings.BL() + ip +
-                        /* : */Resources2.Strings.ab() + port + Resources2.Strings.bY(), data, timeout, hrds);
+                    data = TransportHelper.SendRequestBytes(/* POST */Resources2.Strings.X(), /* http:// */Resources2.Strings.BL() + server +
+                        /* : */Resources2.Strings.ab() + port + Resources2.Strings.bY(), data, timeout, headers);
                 }
                 else
                 {
@@ -315,20 +315,20 @@ namespace RemoteSerial
 
                 if (data != null)
                 {
-                    GetInfoResponse df = JsonSerializer.DeserializeFromString<GetInfoResponse>(Encoding.UTF8.GetString(data));
-                    if (df != null && df.sm != null)
+                    GetInfoResponse accountResponse = JsonSerializer.DeserializeFromString<GetInfoResponse>(Encoding.UTF8.GetString(data));
+                    if (accountResponse != null && accountResponse.sm != null)
                     {
-                        data = Convert.FromBase64String(df.sm);
+                        data = Convert.FromBase64String(accountResponse.sm);
                         TransportHelper.DecryptInPlace(data, key);
 
-                        string cont = Encoding.UTF8.GetString(data);
-                        GetInfoResponse dfin = JsonSerializer.DeserializeFromString<GetInfoResponse>(cont);
-                        if (dfin.accountInfo != null && dfin.accountInfo.devices != null)
+                        string decrypted = Encoding.UTF8.GetString(data);
+                        GetInfoResponse innerAccountResponse = JsonSerializer.DeserializeFromString<GetInfoResponse>(decrypted);
+                        if (innerAccountResponse.accountInfo != null && innerAccountResponse.accountInfo.devices != null)
                         {
                             Dispatcher.Invoke(DispatcherPriority.Normal, new DispatcherOperationCallback(
                                 delegate
                                 {
-                                    foreach (AIDevice dev in dfin.accountInfo.devices)
+                                    foreach (AIDevice dev in innerAccountResponse.accountInfo.devices)
                                     {
                                         string name = dev.cfg != null && dev.cfg.name != null ? dev.cfg.name : /* not set */Resources2.Strings.v();
                                         if (dev.gid != null)
